@@ -16,6 +16,9 @@ public class BasicTimer : MonoBehaviour
 	{
 		while(bTimerActive)
 		{
+			//Wait one second
+			yield return new WaitForSeconds(1);
+			
 			timeRemaining -= 1;
 			
 			//Send the message upon expiration
@@ -23,9 +26,6 @@ public class BasicTimer : MonoBehaviour
 			{
 				TimeExpired();
 			}
-			
-			//Wait one second
-			yield return new WaitForSeconds(1);
 		}
 	}
 	

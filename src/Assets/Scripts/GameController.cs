@@ -82,9 +82,9 @@ public class GameController : MonoBehaviour
 		if(CurrentState!=GameState.gameplay) //Don't allow this transition to occur if already in games
 		{
 			gameObject.GetComponent<BasicFade>().StartFade(new Color(0,0,0,0), roundTransition); //Fade into the gameplay
-			BeginRound();
-			
 			usedSpawnPos.Clear();
+			
+			BeginRound();
 			
 			PreviousState = CurrentState; //Store the current state so that it can be added to the stack
 			CurrentState =	GameState.gameplay; //Move to the new state
