@@ -231,6 +231,7 @@ public class PlayerController : MonoBehaviour {
 			{
 				Destroy(other.gameObject); //Destroy the objective
 				GC.GetComponent<GameController>().Invoke("RoundTransition", 1.0f); //Transition to the next round
+				GC.GetComponent<GameController>().CompleteRound(); //Score the successful round
 				
 				//Pass on the start position, rotation and the recorded lists
 				GC.GetComponent<GameController>().AddPastPlayer(startPosition, startRotation, positionList, rotationList); //Spawn in the new past player
