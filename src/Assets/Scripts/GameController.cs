@@ -350,14 +350,12 @@ public class GameController : MonoBehaviour
 	//
 	Vector3 FindSpawnPos(int xMin, int xMax, int zMin, int zMax)
 	{
-		bool usedPosition = false;
+		bool foundPosition = false;
 		bool bUsed = false;
 		
-		while(!usedPosition)
+		while(!foundPosition)
 		{
 			Vector3 spawnPos = new Vector3(Random.Range(xMin,xMax), 1.0f, Random.Range(zMin,zMax));
-			int floorX = Mathf.FloorToInt(spawnPos.x);
-			int floorZ = Mathf.FloorToInt(spawnPos.z);
 			bUsed = false;
 			
 			//if position doesn't exist, return this spot. 
@@ -371,7 +369,7 @@ public class GameController : MonoBehaviour
 			
 			if(!bUsed) //End the loop, return this value since the spawn isn't used
 			{
-				usedPosition = true;
+				foundPosition = true;
 				return spawnPos;
 			}
 		}
