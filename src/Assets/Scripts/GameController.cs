@@ -265,7 +265,7 @@ public class GameController : MonoBehaviour
 	public void RoundTransition()
 	{
 		gameObject.GetComponent<BasicFade>().StartFade(new Color(0,0,0,1), roundTransition); //Fade to black the screen
-		Invoke("BeginRound",1.0f); //When screen displays black, move to gameplay state
+		Invoke("BeginRound",fadeTime); //When screen displays black, move to gameplay state
 	}
 	
 	/* END FADE TRANSITION METHODS */
