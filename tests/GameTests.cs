@@ -96,7 +96,7 @@ public class GameTests
 	static float WingOpen(GameObject go, string wing) { return go.transform.FindChild("Player_" + wing).animation[wing + "Open"].normalizedTime; }
 	
 	//=============
-	// ONE TEST A JOB
+	// PLAYING THE GAME
 	
 	[Fact]
 	public void LaunchFadesFromBlackToTheStartMenu()
@@ -334,7 +334,7 @@ public class GameTests
 	}
 	
 	//=============
-	// THE RULES THE JOBS REST ON
+	// RULES
 	
 	[Fact]
 	public void SpawnsGoRoundTheQuadrantsAndNeverReuseAPosition()
